@@ -19,12 +19,17 @@ namespace Jalviro.Data.SqlServer.Tests
 
             var notes = DataType.NVarCharMax;
             notes.MaximumLength = -1;
+            var score = new DataType(SqlDataType.Float, 53) { MaximumLength = 8 };
+            var login = DataType.SysName;
+            login.MaximumLength = 128;
             AddColumn("Id", DataType.Int, false);
             AddColumn("Email", DataType.VarChar(40), true);
             AddColumn("Notes", notes, true);
             AddColumn("Balance", DataType.Decimal(2, 10), false);
             AddColumn("Rate", DataType.Numeric(2, 10), true);
-            AddColumn("Login", DataType.SysName, false);
+            AddColumn("Login", login, false);
+            AddColumn("Score", score, false);
+            AddColumn("Hash", DataType.VarBinary(16), false);
         }
 
         private Column Column(string name)
@@ -77,12 +82,15 @@ namespace Jalviro.Data.SqlServer.Tests
         }
 
         [Fact]
-        public void LengthDeclarationIsMaxForMinusOneAndPrecisionScaleForDecimal()
+        public void LengthDeclarationFollowsEachTypesRule()
         {
             Assert.Equal("NVARCHAR(MAX)", Column("Notes").GetSqlDataTypeUpper());
             Assert.Equal("DECIMAL(10,2)", Column("Balance").GetSqlDataTypeUpper());
             Assert.Equal("NUMERIC(10,2)", Column("Rate").GetSqlDataTypeUpper());
             Assert.Equal("INT", Column("Id").GetSqlDataTypeUpper());
+            Assert.Equal("@score FLOAT(53)", Column("Score").GetSqlParameterDeclaration());
+            Assert.Equal("@hash VARBINARY(16)", Column("Hash").GetSqlParameterDeclaration());
+            Assert.Equal("@login SYSNAME", Column("Login").GetSqlParameterDeclaration());
         }
 
         [Fact]

@@ -243,16 +243,24 @@ namespace Jalviro.Data.SqlServer
 
         private static string ToLengthDeclaration(this Column column)
         {
+            if (column.DataType.SqlDataType == SqlDataType.SysName)
+            {
+                return string.Empty;
+            }
+
             switch (column.ToSqlDataType())
             {
+                case SqlDbType.Binary:
                 case SqlDbType.Char:
-                case SqlDbType.Float:
                 case SqlDbType.NChar:
                 case SqlDbType.NVarChar:
+                case SqlDbType.VarBinary:
                 case SqlDbType.VarChar:
                     return Length(column) != -1
                         ? $"({Length(column)})"
                         : "(MAX)";
+                case SqlDbType.Float:
+                    return $"({column.DataType.NumericPrecision})";
                 case SqlDbType.Decimal:
                     return
                         $"({column.DataType.NumericPrecision},{column.DataType.NumericScale})";
