@@ -92,7 +92,7 @@ namespace Jalviro.Data.SqlServer
         /// <returns>The column's SQL data type name.</returns>
         public static string GetSqlDataType(this Column column, bool includeLength = true)
         {
-            var result = $"{column.DataType.ToString().ToLowerInvariant()}";
+            var result = column.DataType.ToString().ToLowerInvariant();
 
             if (includeLength)
             {
@@ -110,7 +110,7 @@ namespace Jalviro.Data.SqlServer
         /// <returns>The column's SQL data type name.</returns>
         public static string GetSqlDataTypeUpper(this Column column, bool includeLength = true)
         {
-            var result = $"{column.DataType.ToString().ToUpperInvariant()}";
+            var result = column.DataType.ToString().ToUpperInvariant();
 
             if (includeLength)
             {
