@@ -226,9 +226,7 @@ namespace Jalviro.Data.SqlServer
         /// <returns>The column's corresponding .Net data type.</returns>
         public static Type GetNetType(this Column column)
         {
-            var sqlDataType = column.ToSqlDataType();
-            var isNullable = column.Nullable;
-            return sqlDataType.ToClrType(isNullable);
+            return column.ToSqlDataType().ToClrType(column.Nullable);
         }
 
         /// <summary>
