@@ -284,7 +284,7 @@ namespace Jalviro.Data.SqlServer
         }
 
         /// <summary>
-        /// Gets the table name preceded by it's schema. (i.e. <c>"Dbo.Customer"</c>)
+        /// Gets the table name preceded by it's schema. (i.e. <c>"dbo.Customer"</c>)
         /// </summary>
         /// <param name="table">The <see cref="Microsoft.SqlServer.Management.Smo.Table"/> level to process.</param>
         /// <returns>The schema + table's name.</returns>
@@ -295,7 +295,7 @@ namespace Jalviro.Data.SqlServer
 
         /// <summary>
         /// Gets the table name preceded by it's schema surrounded with square brackets
-        /// (i.e. <c>"[Dbo].[Customer]"</c>).
+        /// (i.e. <c>"[dbo].[Customer]"</c>).
         /// </summary>
         /// <param name="table">The table object to process.</param>
         /// <returns>The schema + table's name.</returns>
